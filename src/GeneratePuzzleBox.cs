@@ -23,7 +23,7 @@ public class GeneratePuzzleBox : MonoBehaviour
         // Random.value is scaled to a six-digit-style code, e.g. 0.25 gives 225000 + 100000 =
         // 325000.
         SetCode(Mathf.FloorToInt(Random.value * 900000)+100000);
-        QRBinary = populateQR.ReturnQRBinaryString("DIRTY DOOR: " + code);
+        QRBinary = populateQR.ReturnQRBinaryString("DIRTY DOOR: " + code, false, false);
 
         GameObject thisRow, thisCell;
         int thisOffset;
