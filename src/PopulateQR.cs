@@ -1117,17 +1117,37 @@ public class PopulateQR : MonoBehaviour
 			case errorCorrectionLow:
 				{
 					codewordCoefficients[0] = 0;
-					codewordCoefficients[1] = 87;
-					codewordCoefficients[2] = 229;
-					codewordCoefficients[3] = 146;
-					codewordCoefficients[4] = 149;
-					codewordCoefficients[5] = 238;
-					codewordCoefficients[6] = 102;
-					codewordCoefficients[7] = 21;
+					codewordCoefficients[1] = 251;
+					codewordCoefficients[2] = 67;
+					codewordCoefficients[3] = 46;
+					codewordCoefficients[4] = 61;
+					codewordCoefficients[5] = 118;
+					codewordCoefficients[6] = 70;
+					codewordCoefficients[7] = 64;
+					codewordCoefficients[8] = 94;
+					codewordCoefficients[9] = 32;
+					codewordCoefficients[10] = 45;
 				}
 				break;
 			case errorCorrectionMed:
 				{
+					codewordCoefficients[0] = 0;
+					codewordCoefficients[1] = 120;
+					codewordCoefficients[2] = 104;
+					codewordCoefficients[3] = 107;
+					codewordCoefficients[4] = 109;
+					codewordCoefficients[5] = 102;
+					codewordCoefficients[6] = 161;
+					codewordCoefficients[7] = 76;
+					codewordCoefficients[8] = 3;
+					codewordCoefficients[9] = 91;
+					codewordCoefficients[10] = 191;
+					codewordCoefficients[11] = 147;
+					codewordCoefficients[12] = 169;
+					codewordCoefficients[13] = 182;
+					codewordCoefficients[14] = 194;
+					codewordCoefficients[15] = 225;
+					codewordCoefficients[16] = 120;
 				}
 				break;
 			case errorCorrectionQua:
@@ -1159,7 +1179,35 @@ public class PopulateQR : MonoBehaviour
 				break;
 			case errorCorrectionHig:
 				{
-					Debug.Log("No codes for High");
+					codewordCoefficients[0] = 0;
+					codewordCoefficients[1] = 168;
+					codewordCoefficients[2] = 223;
+					codewordCoefficients[3] = 200;
+					codewordCoefficients[4] = 104;
+					codewordCoefficients[5] = 224;
+					codewordCoefficients[6] = 234;
+					codewordCoefficients[7] = 108;
+					codewordCoefficients[8] = 180;
+					codewordCoefficients[9] = 110;
+					codewordCoefficients[10] = 190;
+					codewordCoefficients[11] = 195;
+					codewordCoefficients[12] = 147;
+					codewordCoefficients[13] = 205;
+					codewordCoefficients[14] = 27;
+					codewordCoefficients[15] = 232;
+					codewordCoefficients[16] = 201;
+					codewordCoefficients[17] = 21;
+					codewordCoefficients[18] = 43;
+					codewordCoefficients[19] = 245;
+					codewordCoefficients[20] = 87;
+					codewordCoefficients[21] = 42;
+					codewordCoefficients[22] = 195;
+					codewordCoefficients[23] = 212;
+					codewordCoefficients[24] = 119;
+					codewordCoefficients[25] = 242;
+					codewordCoefficients[26] = 37;
+					codewordCoefficients[27] = 9;
+					codewordCoefficients[28] = 123;
 				}
 				break;
 			default:
@@ -1211,7 +1259,7 @@ public class PopulateQR : MonoBehaviour
 	{
 		// Positions past the generator length read as zero, which pads the generator to the length
 		// of the working polynomial.
-		if (position > messageCodewords)
+		if (position > errorCorrectionCodewords)
 		{
 			return 0;
 		}
@@ -1250,7 +1298,7 @@ public class PopulateQR : MonoBehaviour
 		for (int i = 0; i < errorCorrectionCodewords + 1; i++)
 		{
 			int tempAlpha = DerriveCompoundAlphaCoefficient(i, leadAlphaCoefficient);
-			StepaPolynomial[i] = LookupAntilog(tempAlpha);
+			StepaPolynomial[i] = leadIntegerCoefficent == 0 ? 0 : LookupAntilog(tempAlpha);
 		}
 
 		//XOR the Stepa Polynomial with the Message Polynomial in terms of the integer after lead coefficients are applied to the stepa polynomial
@@ -1295,7 +1343,7 @@ public class PopulateQR : MonoBehaviour
 		LoadFormatStringTable();
 
 		CreateGeneratorCoefficients(errorCorrectionLevel);
-		StepaPolynomial = new int[messageCodewords + 1];
+		StepaPolynomial = new int[errorCorrectionCodewords + 1];
 
 		messagePolynomial = new int[messageCodewords + 1];
 		iteration = 0;
@@ -1319,7 +1367,7 @@ public class PopulateQR : MonoBehaviour
 
 		// Starts as the message codewords. Iteration replaces it with the shorter working
 		// remainder.
-		WIPPolynomial = new int[1 + messageCodewords - iteration];
+		WIPPolynomial = new int[1 + Mathf.Max(messageCodewords, errorCorrectionCodewords + 1) - iteration];
 
 		//deconstruct the encoded data, evaluate each byte as an integer and write that to the messagePolynomial
 		for (int i = 0; i < messageCodewords; i++)

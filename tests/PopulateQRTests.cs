@@ -28,6 +28,17 @@ public class PopulateQRTests
         }
     }
 
+    // Each text meets a zero lead term in the error correction division at its level.
+    [Theory]
+    [InlineData("L", 7, "GALLERY EXIT: 258100")]
+    [InlineData("M", 2, "YELLOW STAND: 385734")]
+    [InlineData("Q", 6, "YELLOW STAND: 427621")]
+    [InlineData("H", 6, "YELLOW STAND: 721685")]
+    public void EveryLevelReadsBack(string level, int mask, string text)
+    {
+        Assert.Equal(text, QrReader.Read(Manager(level, mask).ReturnQRBinaryString(text, false, false), 25));
+    }
+
     [Fact]
     public void DelimiterAndBorderShapeTheRows()
     {
