@@ -233,6 +233,7 @@ public class KeyPadController : MonoBehaviour
         {
             PlaySound(success, 1f);
             actionObject.GetComponent<DoorController>().StartAdjaring();
+            SwapLights();
         }
         else
         {
@@ -246,6 +247,7 @@ public class KeyPadController : MonoBehaviour
         {
             PlaySound(success, 1f);
             actionObject.GetComponent<DoorController>().StartAdjaring();
+            SwapLights();
         }
         else
         {
@@ -259,6 +261,7 @@ public class KeyPadController : MonoBehaviour
         {
             PlaySound(success, 1f);
             actionObject.GetComponent<DoorController>().StartAdjaring();
+            SwapLights();
         }
         else
         {
@@ -272,6 +275,7 @@ public class KeyPadController : MonoBehaviour
         {
             PlaySound(success, 1f);
             actionObject.GetComponent<DoorController>().StartAdjaring();
+            SwapLights();
         }
         else
         {
@@ -285,6 +289,7 @@ public class KeyPadController : MonoBehaviour
         {
             PlaySound(success, 1f);
             actionObject.GetComponent<DoorController>().StartAdjaring();
+            SwapLights();
         }
         else
         {
