@@ -98,28 +98,20 @@ public class PropsTests
     [Fact]
     public void ACradleClickedSwingsItsEndBallsInTurnAndCalmsWhenSlowed()
     {
-        GameObject frame = Rooms.Make("Newtons Cradle", null, new Vector3(0, 1.2f, 2));
-        NewtonCradle cradle = frame.AddComponent<NewtonCradle>();
-        GameObject[] balls = new GameObject[5];
-        for (int i = 0; i < 5; i++)
-            Rooms.Solid(balls[i] = Rooms.Make("Ball " + i, frame, new Vector3((i - 2) * 0.1f, 0, 0), "Newton"), new Vector3(0.1f, 0.1f, 0.1f));
-        cradle.leftBall = balls[0];
-        cradle.rightBall = balls[4];
-        cradle.swingAmplitude = 30f;
-        cradle.slowAmplitude = 10f;
-        cradle.swingSpeed = 1f;
+        NewtonCradle cradle = Build.Cradle(new Vector3(0, 1.2f, 2));
+        GameObject[] balls = { cradle.leftBall, cradle.transform.GetChild(2).gameObject, cradle.rightBall };
 
         cradle.SlowBalls();
         Host.Run(1f);
-        Assert.True(balls[0].transform.localRotation == Quaternion.identity && balls[4].transform.localRotation == Quaternion.identity);
+        Assert.True(balls[0].transform.localRotation == Quaternion.identity && balls[2].transform.localRotation == Quaternion.identity);
 
-        Host.Click(balls[2]);
+        Host.Click(balls[1]);
         Assert.Contains("Newton", Steamworks.SteamUserStats.storedAchievements);
         float left = 0f, right = 0f;
         for (int step = 0; step < 60; step++)
         {
             Host.Step();
-            float l = Swing(balls[0]), r = Swing(balls[4]);
+            float l = Swing(balls[0]), r = Swing(balls[2]);
             Assert.True(l == 0f || r == 0f);
             left = Mathf.Clamp(l, left, 90f);
             right = Mathf.Clamp(r, right, 90f);
@@ -131,7 +123,7 @@ public class PropsTests
         for (int step = 0; step < 60; step++)
         {
             Host.Step();
-            Assert.InRange(Swing(balls[0]) + Swing(balls[4]), 0f, 10.01f);
+            Assert.InRange(Swing(balls[0]) + Swing(balls[2]), 0f, 10.01f);
         }
     }
 
