@@ -192,7 +192,7 @@ public static class Rooms
             {
                 GameObject module = Make("Flasher (" + series.ToString("00") + ")", row, new Vector3((14 - series) * 0.1f, 0, 0), "Flasher");
                 Solid(module, new Vector3(0.09f, 0.09f, 0.02f));
-                Paint(module);
+                Paint(module, undecided);
                 Flasher flasher = module.AddComponent<Flasher>();
                 flasher.black = black;
                 flasher.white = white;
