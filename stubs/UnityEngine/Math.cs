@@ -267,7 +267,7 @@ namespace UnityEngine
             return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
         }
 
-        Quaternion Normalized()
+        internal Quaternion Normalized()
         {
             float m = (float)Math.Sqrt((double)x * x + (double)y * y + (double)z * z + (double)w * w);
             return m > 0f ? new Quaternion(x / m, y / m, z / m, w / m) : identity;

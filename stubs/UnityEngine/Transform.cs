@@ -24,11 +24,11 @@ namespace UnityEngine
 
         public Vector3 localPosition { get => localPos; set => localPos = value; }
 
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
+        public Quaternion localRotation { get => localRot; set => localRot = value.Normalized(); }
 
         public Vector3 localScale { get => localScl; set => localScl = value; }
 
-        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -39,7 +39,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get => parentTransform == null ? localRot : parentTransform.rotation * localRot;
-            set => localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
+            set => localRot = (parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value).Normalized();
         }
 
         public Vector3 eulerAngles => rotation.eulerAngles;
@@ -107,7 +107,7 @@ namespace UnityEngine
         {
             Quaternion turn = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self)
-                localRot = localRot * turn;
+                localRotation = localRot * turn;
             else
                 rotation = turn * rotation;
         }
