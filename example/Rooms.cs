@@ -83,7 +83,8 @@ public static class Rooms
         rig.music.storeroomAS = Sound(Make("Storeroom", music, Vector3.zero));
         rig.music.boilerRoomAS = Sound(Make("Boiler Room", music, Vector3.zero));
         rig.music.lobbyAS = Sound(Make("Lobby", music, Vector3.zero));
-        rig.music.boilerAmbiance = Sound(Make("Boiler Ambiance", music, Vector3.zero), "boiler");
+        rig.music.boilerAmbiance = Sound(Make("Boiler Ambiance", music, Vector3.zero));
+        rig.music.boilerAmbiance.clip = Host.Clip("boiler ambiance", 600f);
         rig.music.room1Clip1 = Host.Clip("room1 track1", trackSeconds);
         rig.music.room1Clip2 = Host.Clip("room1 track2", trackSeconds);
         rig.music.room2Clip1 = Host.Clip("room2 track1", trackSeconds);
