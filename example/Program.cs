@@ -7,7 +7,7 @@ using UnityEngine;
 // QR code; typing the code on keypad 6 sets the door ajar, and a click then opens it.
 public static class Program
 {
-    public static int Main(string[] args)
+    public static void Main(string[] args)
     {
         Host.NewScene(seed: 6);
         Rooms.Rig rig = Rooms.CameraRig(new Vector3(0, 1.2f, 0));
@@ -41,6 +41,5 @@ public static class Program
         // A door that has swung fully open turns its collider off.
         bool opened = !door.GetComponent<BoxCollider>().enabled;
         Console.WriteLine(opened ? "The red door swung open." : "The red door rattled and stayed shut.");
-        return opened ? 0 : 1;
     }
 }

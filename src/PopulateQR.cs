@@ -1289,7 +1289,7 @@ public class PopulateQR : MonoBehaviour
 		}
 
 		// The lead term's integer value is converted to an exponent so it can be applied to the
-		// generator by adding exponents.
+		// generator by adding exponents. A zero lead term has no exponent and scales it to zero.
 		leadIntegerCoefficent = WIPPolynomial[0];
 
 		leadAlphaCoefficient = DerriveAlphaExponent(leadIntegerCoefficent);

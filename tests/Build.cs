@@ -1,6 +1,7 @@
 using System.Linq;
 using StandIn;
 using UnityEngine;
+using Xunit;
 
 // Scene parts that several tests share, built as the scenes hold them.
 static class Build
@@ -103,5 +104,32 @@ static class Build
         foreach (string side in new[] { "TiltLeft", "TiltRight" })
             Rooms.Solid(Rooms.Make(side, null, position + new Vector3(side == "TiltLeft" ? -1 : 1, 0, -1)), new Vector3(0.3f, 0.3f, 0.3f));
         return tilt;
+    }
+
+    // A 27 by 27 source of cubes "Row (1..27)/Column (1..27)", as the capture cameras film.
+    public static void SourceGrid(GameObject parent, string name)
+    {
+        GameObject rows = Rooms.Make(name, parent, Vector3.zero);
+        for (int i = 1; i <= 27; i++)
+        {
+            GameObject row = Rooms.Make("Row (" + i + ")", rows, Vector3.zero);
+            for (int j = 1; j <= 27; j++)
+                Rooms.Paint(Rooms.Make("Column (" + j + ")", row, Vector3.zero));
+        }
+    }
+
+    // Reads a source grid back, row 27 column 27 first, as the painters index it; the outer ring
+    // must show the edge material.
+    public static string ReadGrid(Transform grid, Material dark, Material edge)
+    {
+        char[] picture = new char[27 * 27];
+        for (int i = 1; i <= 27; i++)
+            for (int j = 1; j <= 27; j++)
+            {
+                Material shown = grid.Find("Row (" + i + ")/Column (" + j + ")").GetComponent<MeshRenderer>().sharedMaterial;
+                Assert.True(i % 26 != 1 && j % 26 != 1 || shown == edge);
+                picture[(27 - i) * 27 + 27 - j] = shown == dark ? '1' : '0';
+            }
+        return new string(picture);
     }
 }

@@ -28,13 +28,7 @@ public class CarouselTests
         mats.Carousel3 = Host.Texture("Carousel3");
         mats.GenerateQRCamera = Rooms.Make("Capture Camera", source, Vector3.zero);
         mats.GenerateQRCamera.AddComponent<Camera>();
-        GameObject rows = Rooms.Make("QRSource", source, Vector3.zero);
-        for (int i = 1; i <= 27; i++)
-        {
-            GameObject row = Rooms.Make("Row (" + i + ")", rows, Vector3.zero);
-            for (int j = 1; j <= 27; j++)
-                Rooms.Paint(Rooms.Make("Column (" + j + ")", row, Vector3.zero));
-        }
+        Build.SourceGrid(source, "QRSource");
 
         GameObject ride = Rooms.Make("Carousel", null, new Vector3(8, 0, 6));
         Rooms.Sound(ride, "carousel music").clip = Host.Clip("carousel music", 600f);
@@ -78,15 +72,7 @@ public class CarouselTests
     public void TheMatsAreCapturedAndTheLeverSpinsTheCarouselUpAndDown()
     {
         Host.Step();
-        char[] picture = new char[27 * 27];
-        for (int i = 1; i <= 27; i++)
-            for (int j = 1; j <= 27; j++)
-            {
-                Material shown = mats.transform.Find("QRSource/Row (" + i + ")/Column (" + j + ")").GetComponent<MeshRenderer>().sharedMaterial;
-                Assert.True(i % 26 != 1 && j % 26 != 1 || shown == mats.edgeMat1);
-                picture[(27 - i) * 27 + 27 - j] = shown == mats.darkMat1 ? '1' : '0';
-            }
-        Assert.Equal("GREEN DOOR: " + mats.GetCode(), QrReader.Read(new string(picture)));
+        Assert.Equal("GREEN DOOR: " + mats.GetCode(), QrReader.Read(Build.ReadGrid(mats.transform.Find("QRSource"), mats.darkMat1, mats.edgeMat1)));
         Assert.All(new[] { mats.Carousel1, mats.Carousel2, mats.Carousel3 }, t => Assert.True(t.readFrom == mats.T1 && t.applied));
         Assert.False(mats.GenerateQRCamera.activeSelf);
 

@@ -30,13 +30,7 @@ public class CodeCubeTests
             typeof(CubeGenerator).GetField(name).SetValue(generator, Host.Texture(name));
         generator.GenerateCubeCamera = Rooms.Make("Capture Camera", source, Vector3.zero);
         generator.GenerateCubeCamera.AddComponent<Camera>();
-        GameObject rows = Rooms.Make("CubeSource", source, Vector3.zero);
-        for (int x = 1; x <= 27; x++)
-        {
-            GameObject row = Rooms.Make("Row (" + x + ")", rows, Vector3.zero);
-            for (int z = 1; z <= 27; z++)
-                Rooms.Paint(Rooms.Make("Column (" + z + ")", row, Vector3.zero));
-        }
+        Build.SourceGrid(source, "CubeSource");
 
         toggle = Rooms.Make("ToggleCube", null, new Vector3(1, 1.2f, 0), "ToggleCube");
         Rooms.Solid(toggle, new Vector3(0.2f, 0.2f, 0.2f));
@@ -62,15 +56,7 @@ public class CodeCubeTests
     public void TheSourceIsCapturedAndTheCubeTurnsUntilToggled()
     {
         Host.Step();
-        char[] picture = new char[27 * 27];
-        for (int x = 1; x <= 27; x++)
-            for (int z = 1; z <= 27; z++)
-            {
-                Material shown = generator.transform.Find("CubeSource/Row (" + x + ")/Column (" + z + ")").GetComponent<MeshRenderer>().sharedMaterial;
-                Assert.True(x % 26 != 1 && z % 26 != 1 || shown == generator.overlapMat);
-                picture[(27 - x) * 27 + 27 - z] = shown == generator.darkModMat ? '1' : '0';
-            }
-        Assert.Equal("TRY THE YELLOW SIDE", QrReader.Read(new string(picture)));
+        Assert.Equal("TRY THE YELLOW SIDE", QrReader.Read(Build.ReadGrid(generator.transform.Find("CubeSource"), generator.darkModMat, generator.overlapMat)));
         Assert.InRange(generator.GetCode(), 100000, 999999);
         Assert.All(Textures, name =>
         {

@@ -6,14 +6,15 @@ using Xunit;
 // The start: the README's example, given the code its wall shows, opens the red door.
 public class ExampleTests
 {
-    static (int exit, string output) Start(string code)
+    static string Start(string code)
     {
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();
         Console.SetOut(output);
         try
         {
-            return (Program.Main(new[] { code }), output.ToString());
+            Program.Main(new[] { code });
+            return output.ToString();
         }
         finally
         {
@@ -24,8 +25,7 @@ public class ExampleTests
     [Fact]
     public void TheCodeOnTheWallOpensTheDoorAndAWrongOneDoesNot()
     {
-        (int exit, string output) = Start("111111");
-        Assert.Equal(1, exit);
+        string output = Start("111111");
         Assert.Contains("Enter played fail", output);
         Assert.Contains("rattled", output);
 
@@ -34,8 +34,7 @@ public class ExampleTests
         string text = QrReader.Read(string.Join("|", wall));
         Assert.StartsWith("RED DOOR: ", text);
 
-        (exit, output) = Start(text.Substring("RED DOOR: ".Length));
-        Assert.Equal(0, exit);
+        output = Start(text.Substring("RED DOOR: ".Length));
         Assert.Contains("Enter played success", output);
         Assert.Contains("swung open", output);
     }
