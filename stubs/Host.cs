@@ -46,12 +46,6 @@ namespace StandIn
 
         public static TextWriter Log { set => Debug.output = value; }
 
-        public static void Screen(int width, int height)
-        {
-            UnityEngine.Screen.width = width;
-            UnityEngine.Screen.height = height;
-        }
-
         public static void Step(float seconds = 1f / 60f) => Engine.Step(seconds);
 
         public static void Run(float seconds, float step = 1f / 60f)

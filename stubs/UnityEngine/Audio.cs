@@ -21,7 +21,7 @@ namespace UnityEngine
         public float pitch = 1f;
         [NonSerialized] bool playing;
         [NonSerialized] bool paused;
-        [NonSerialized] internal float playedSeconds;
+        [NonSerialized] float playedSeconds;
         [NonSerialized] internal int plays;
 
         public bool isPlaying => playing && !paused;

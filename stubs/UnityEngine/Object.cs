@@ -3,6 +3,7 @@
 // Written from the calls that src/ makes; the engine loop behind it is in Engine.cs.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
@@ -45,7 +46,7 @@ namespace UnityEngine
 
     public sealed class GameObject : Object
     {
-        internal readonly System.Collections.Generic.List<Component> components = new System.Collections.Generic.List<Component>();
+        internal readonly List<Component> components = new List<Component>();
         internal bool prefab;
         internal bool active = true;
 

@@ -92,8 +92,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; internal set; } = 1920;
-        public static int height { get; internal set; } = 1080;
+        public static int width => 1920;
+        public static int height => 1080;
     }
 
     public class Camera : Behaviour
