@@ -140,9 +140,7 @@ namespace UnityEngine
         internal Coroutine() { }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
