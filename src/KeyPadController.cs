@@ -233,7 +233,6 @@ public class KeyPadController : MonoBehaviour
         {
             PlaySound(success, 1f);
             actionObject.GetComponent<DoorController>().StartAdjaring();
-            SwapLights();
         }
         else
         {
@@ -247,7 +246,6 @@ public class KeyPadController : MonoBehaviour
         {
             PlaySound(success, 1f);
             actionObject.GetComponent<DoorController>().StartAdjaring();
-            SwapLights();
         }
         else
         {
@@ -261,7 +259,6 @@ public class KeyPadController : MonoBehaviour
         {
             PlaySound(success, 1f);
             actionObject.GetComponent<DoorController>().StartAdjaring();
-            SwapLights();
         }
         else
         {
@@ -275,7 +272,6 @@ public class KeyPadController : MonoBehaviour
         {
             PlaySound(success, 1f);
             actionObject.GetComponent<DoorController>().StartAdjaring();
-            SwapLights();
         }
         else
         {
@@ -289,7 +285,6 @@ public class KeyPadController : MonoBehaviour
         {
             PlaySound(success, 1f);
             actionObject.GetComponent<DoorController>().StartAdjaring();
-            SwapLights();
         }
         else
         {

@@ -30,10 +30,8 @@ public class KeyPadTests
 
     AudioClip Played => keypad.GetComponent<AudioSource>().clip;
 
-    bool Lit(string light) => keypad.transform.parent.Find(light).GetComponent<MeshRenderer>().enabled;
-
     [Fact]
-    public void TheRightCodeSetsTheDoorAjarAndTurnsTheLightsGreen()
+    public void TheRightCodeSetsTheDoorAjar()
     {
         QRMemoryGame memory = Rooms.MemoryWall(new Vector3(0, 1.6f, 8), 0);
         Host.Step();
@@ -43,8 +41,6 @@ public class KeyPadTests
         Assert.Same(keypad.success, Played);
         Assert.True(door.IsUnlocked());
         Assert.Equal(Color.green, door.GetComponent<Outlinable>().OutlineParameters.Color);
-        Assert.True(Lit("GreenGlow") && Lit("RedOff"));
-        Assert.False(Lit("RedGlow") || Lit("GreenOff"));
     }
 
     [Fact]
@@ -57,7 +53,6 @@ public class KeyPadTests
         Type("12E");
         Assert.Same(keypad.fail, Played);
         Assert.False(door.IsUnlocked());
-        Assert.True(Lit("RedGlow"));
     }
 
     [Fact]

@@ -184,6 +184,8 @@ public class SteamMachineTests
 
         Enter(keypad, dangle.GetCode().ToString());
         Assert.Same(keypad.success, keypad.GetComponent<AudioSource>().clip);
+        bool[] lit = new[] { "GreenGlow", "RedGlow", "GreenOff", "RedOff" }.Select(l => keypad.transform.parent.Find(l).GetComponent<MeshRenderer>().enabled).ToArray();
+        Assert.Equal(new[] { true, false, false, true }, lit);
         GameObject first = balls[0];
         Assert.Equal("Ball", first.tag);
         Assert.True(Await(() => tube.GetIsProcessingBall()));
