@@ -63,14 +63,8 @@ public class NewtonCradle : MonoBehaviour
         amplitude = swingAmplitude;
     }
 
-    /// <summary>
-    /// Calms a swing already going; a still cradle stays still.
-    /// </summary>
     public void SlowBalls()
     {
-        if (swinging)
-        {
-            amplitude = slowAmplitude;
-        }
+        amplitude = slowAmplitude;
     }
 }
