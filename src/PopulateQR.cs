@@ -1298,7 +1298,14 @@ public class PopulateQR : MonoBehaviour
 		for (int i = 0; i < errorCorrectionCodewords + 1; i++)
 		{
 			int tempAlpha = DerriveCompoundAlphaCoefficient(i, leadAlphaCoefficient);
-			StepaPolynomial[i] = leadIntegerCoefficent == 0 ? 0 : LookupAntilog(tempAlpha);
+			if (leadIntegerCoefficent == 0)
+			{
+				StepaPolynomial[i] = 0;
+			}
+			else
+			{
+				StepaPolynomial[i] = LookupAntilog(tempAlpha);
+			}
 		}
 
 		//XOR the Stepa Polynomial with the Message Polynomial in terms of the integer after lead coefficients are applied to the stepa polynomial
