@@ -21,7 +21,6 @@ namespace StandIn
             UnityEngine.RenderTexture.active = null;
             Steamworks.SteamUserStats.ResetAllStats(true);
             UnityEngine.SceneManagement.SceneManager.loaded = null;
-            Application.quit = false;
         }
 
         // A template for Instantiate: it and its children are not in the scene.

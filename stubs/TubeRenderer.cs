@@ -7,10 +7,7 @@ public class TubeRenderer : MonoBehaviour
 {
     public enum CapMode
     {
-        None,
-        Begin,
-        End,
-        Both
+        None
     }
 
     public Vector3[] points;

@@ -109,7 +109,7 @@ namespace UnityEngine
 
         public string tag { get => owner.tag; set => owner.tag = value; }
 
-        public override string name { get => owner.name; set => owner.name = value; }
+        public override string name => owner.name;
 
         public T GetComponent<T>() => owner.GetComponent<T>();
     }

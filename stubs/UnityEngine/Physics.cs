@@ -54,17 +54,15 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
 
-        internal override (Vector3 min, Vector3 max)? LocalBox => (center - size * 0.5f, center + size * 0.5f);
+        internal override (Vector3 min, Vector3 max)? LocalBox => (size * -0.5f, size * 0.5f);
     }
 
     public class MeshCollider : Collider { }
 
     public struct RaycastHit
     {
-        internal Vector3 hitPoint;
         internal float hitDistance;
         internal Collider hitCollider;
 
@@ -79,7 +77,6 @@ namespace UnityEngine
 
         public GameObject gameObject => other.gameObject;
         public Transform transform => other.transform;
-        public Collider collider => other;
     }
 
     public class Rigidbody : Component
@@ -141,7 +138,7 @@ namespace UnityEngine
                 {
                     best = distance.Value;
                     hit = true;
-                    hitInfo = new RaycastHit { hitCollider = c, hitDistance = best, hitPoint = origin + dir * best };
+                    hitInfo = new RaycastHit { hitCollider = c, hitDistance = best };
                 }
             }
             return hit;

@@ -113,15 +113,9 @@ namespace UnityEngine
 
     public static class Application
     {
-        internal static bool quit;
-
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
-        public static void Quit()
-        {
-            quit = true;
-            Engine.SendToAll("OnApplicationQuit");
-        }
+        public static void Quit() => Engine.SendToAll("OnApplicationQuit");
     }
 
     public struct LayerMask

@@ -28,7 +28,7 @@ namespace UnityEngine
 
         public Vector3 localScale { get => localScl; set => localScl = value; }
 
-        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles => localRot.eulerAngles;
 
         public Vector3 position
         {
