@@ -132,4 +132,8 @@ static class Build
             }
         return new string(picture);
     }
+
+    // The layer that the puzzle box handed to the tilt table, read back.
+    public static string HandedOver(TiltGameController tilt) =>
+        QrReader.Read((string)typeof(TiltGameController).GetField("QRString2", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tilt));
 }

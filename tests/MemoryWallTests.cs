@@ -70,7 +70,7 @@ public class MemoryWallTests
     }
 
     [Fact]
-    public void EveryAnswerRightAtPhaseThreeGivesMemoriserOnce()
+    public void EveryAnswerRightAtPhaseThreeGivesMemoriser()
     {
         memory.percentShowing = 100;
         Host.Step();

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -19,16 +18,13 @@ public class PuzzleBoxTests
         tilt = Build.TiltTable(new Vector3(0, 0, 6), "ONE", "THREE");
     }
 
-    // The layer that the puzzle box handed to the tilt table, read back.
-    string HandedOver() => QrReader.Read((string)typeof(TiltGameController).GetField("QRString2", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tilt));
-
     Transform SlidingRow(int r) => box.sliderRows.transform.Find("PuzzleBoxRow (" + r + ")");
 
     [Fact]
     public void TheCodeIsPaintedWithShiftedRowsAndTheShiftsGoToTheTiltTable()
     {
         Host.Step();
-        string shifts = HandedOver();
+        string shifts = Build.HandedOver(tilt);
         Assert.Matches(@"^A[1-6]\.B[1-6]\.C[1-6]\.D[1-6]\.E[1-6]\.F[1-6]$", shifts);
         char[] picture = new char[625];
         for (int r = 0; r < 25; r++)

@@ -29,7 +29,7 @@ public class TiltTableTests
     public void CellsWhereTheLayersDifferShowABallWithTheLayersFlags()
     {
         Host.Step();
-        string one = Layer("LAYER ONE"), two = Layer(QrReaderOf(tilt)), three = Layer("LAYER THREE");
+        string one = Layer("LAYER ONE"), two = Layer(Build.HandedOver(tilt)), three = Layer("LAYER THREE");
         int balls = 0;
         for (int row = 1; row <= 27; row++)
             for (int column = 1; column <= 27; column++)
@@ -55,10 +55,6 @@ public class TiltTableTests
             }
         Assert.InRange(balls, 100, 600);
     }
-
-    // The second layer's text, as the puzzle box handed it over.
-    static string QrReaderOf(TiltGameController table) =>
-        QrReader.Read((string)typeof(TiltGameController).GetField("QRString2", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(table));
 
     [Fact]
     public void HoldingATiltButtonTiltsByStepsShortOfTheLimit()
