@@ -36,7 +36,7 @@ public class DownDetection : MonoBehaviour
             // degrees.
             if (mainCamera.transform.localEulerAngles.x > 270 || mainCamera.transform.localEulerAngles.x < 45)
             {
-                mainCamera.transform.Rotate(Vector3.left, -45 * Time.deltaTime * scrollDrive * Time.deltaTime * turnSpeed);
+                mainCamera.transform.Rotate(Vector3.left, -45 * Time.deltaTime * scrollDrive * turnSpeed);
             }
         }
     }

@@ -20,7 +20,7 @@ public class CameraTests
         rig.camera.AddComponent<RightDetection>().rightScrollArea = 0.95f;
         rig.camera.GetComponent<RightDetection>().turnSpeed = 90f;
         rig.camera.AddComponent<DownDetection>().downScrollArea = 0.1f;
-        rig.camera.GetComponent<DownDetection>().turnSpeed = 100f;
+        rig.camera.GetComponent<DownDetection>().turnSpeed = 0.5f;
         Rooms.Make("Jigsaw", null, new Vector3(0, -50, 0)).AddComponent<GenerateJigsaw>().enabled = false;
         Rooms.Make("Carousel", null, new Vector3(0, -50, 0)).AddComponent<CarouselController>().enabled = false;
         Rooms.QRManager();
@@ -124,6 +124,9 @@ public class CameraTests
         Host.Run(0.5f);
         Assert.True(Quaternion.Angle(rig.camera.transform.rotation, Quaternion.identity) < 1f);
         Host.Mouse = new Vector3(Screen.width / 2, 0, 0);
+        Host.Run(0.2f);
+        Host.Run(0.2f, 1f / 30f);
+        Assert.Equal(36f, rig.camera.transform.eulerAngles.x, 0.5f);
         Host.Run(1f);
         Assert.InRange(rig.camera.transform.eulerAngles.x, 45f, 50f);
 
@@ -229,6 +232,11 @@ public class CameraTests
         Host.Step();
         Assert.Equal(4f, Vector3.Distance(orbit.transform.position, pivot.transform.position), 3);
         Assert.Equal(12f, orbit.transform.eulerAngles.y, 2);
+        Rooms.Solid(Rooms.Make("Obstacle", null, (orbit.transform.position + pivot.transform.position) / 2), Vector3.one);
+        Physics.Linecast(pivot.transform.position, orbit.transform.position, out RaycastHit hit);
+        Host.Step();
+        Host.Step();
+        Assert.Equal(hit.distance, Vector3.Distance(orbit.transform.position, pivot.transform.position), 3);
 
         Assert.Equal(30f + Mathf.Sin(Time.realtimeSinceStartup) * 10f, sway.transform.localEulerAngles.y, 3);
 
