@@ -10,8 +10,9 @@ public class BulbController : MonoBehaviour
     {
         int bulbIndex;
         // Characters 7 and 8 of the name give the bulb index; the colour cycles white, blue, red
-        // for index mod 3 = 0, 1, 2. A name that does not parse keeps its existing material.
-        if (int.TryParse(name.Substring(7, 2), out bulbIndex))
+        // for index mod 3 = 0, 1, 2. A name that is too short or does not parse keeps its existing
+        // material.
+        if (name.Length > 8 && int.TryParse(name.Substring(7, 2), out bulbIndex))
         {
             if (bulbIndex % 3 == 0)
             {

@@ -539,9 +539,11 @@ public class CameraController : MonoBehaviour
                     //disable previous hover
                     if (prevHoverObject.GetComponent<EPOOutline.Outlinable>() != null)
                     {
-                        // This line does not check for the "Outline" tag, so moving from one
-                        // object to another hides even a permanent outline.
-                        prevHoverObject.GetComponent<EPOOutline.Outlinable>().enabled = false;
+                        // Objects tagged "Outline" stay on permanently, as on the UI path.
+                        if (prevHoverObject.tag != "Outline")
+                        {
+                            prevHoverObject.GetComponent<EPOOutline.Outlinable>().enabled = false;
+                        }
                     }
                     else if (prevHoverObject.tag == "DangleBerry")
                     {

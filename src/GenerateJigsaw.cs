@@ -244,8 +244,8 @@ public class GenerateJigsaw : MonoBehaviour
 
             while (!notMapped)
             {
-                // Random.value can return 1, giving 81, one past the end.
-                index = Mathf.FloorToInt(Random.value * 81);
+                // Random.value can return 1, giving 81, one past the end, which wraps to 0.
+                index = Mathf.FloorToInt(Random.value * 81) % 81;
                 if (randomPositions[index] == -1)
                 {
                     notMapped = true;

@@ -44,11 +44,12 @@ public class SlidingPuzzle : MonoBehaviour
         AddMaterialsToModules();
         gapPosition = startGap.transform.position;
         // Swaps world positions of two random SliderTileQR objects, 12 times. Picking the same
-        // object twice changes nothing. With no SliderTileQR objects, the indexing throws.
+        // object twice changes nothing. Random.value can return 1, which wraps to index 0. With no
+        // SliderTileQR objects, the modulo throws.
         SliderTileQR[] allSliders = FindObjectsOfType<SliderTileQR>();
         for(int i = 0; i < 12; i++){
-            GameObject gameObject1 = allSliders[Mathf.FloorToInt(Random.value * allSliders.Length)].gameObject;
-            GameObject gameObject2 = allSliders[Mathf.FloorToInt(Random.value * allSliders.Length)].gameObject;
+            GameObject gameObject1 = allSliders[Mathf.FloorToInt(Random.value * allSliders.Length) % allSliders.Length].gameObject;
+            GameObject gameObject2 = allSliders[Mathf.FloorToInt(Random.value * allSliders.Length) % allSliders.Length].gameObject;
             Vector3 temp = gameObject1.transform.position;
             gameObject1.transform.position = gameObject2.transform.position;
             gameObject2.transform.position = temp;

@@ -166,7 +166,7 @@ public class TiltGameController : MonoBehaviour {
 
 		// The limit is strict, so a step that would reach maxTilt is dropped rather than clamped.
 		if(newRotation < maxTilt){
-			this.transform.localRotation = Quaternion.Euler(newRotation, this.transform.localRotation.y, this.transform.localRotation.z);
+			this.transform.localRotation = Quaternion.Euler(newRotation, this.transform.localRotation.eulerAngles.y, this.transform.localRotation.eulerAngles.z);
 		}
 	}
 
@@ -180,7 +180,7 @@ public class TiltGameController : MonoBehaviour {
 
 
 		if(newRotation > -maxTilt){
-			this.transform.localRotation = Quaternion.Euler(newRotation, this.transform.localRotation.y, this.transform.localRotation.z);
+			this.transform.localRotation = Quaternion.Euler(newRotation, this.transform.localRotation.eulerAngles.y, this.transform.localRotation.eulerAngles.z);
 		}
 	}
 }
