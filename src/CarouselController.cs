@@ -76,12 +76,11 @@ public class CarouselController : MonoBehaviour
     {
         carouselRotating = true;
         musicController.PauseMusic();
-        // Resuming a paused track keeps the music in place instead of restarting it.
-        if (thisAudioSource.isPlaying)
-        {
-            thisAudioSource.UnPause();
-        }
-        else
+        // Resuming a paused track keeps the music in place instead of restarting it. A paused
+        // source reports isPlaying false, so it is unpaused first; one that is still not playing
+        // starts from the beginning.
+        thisAudioSource.UnPause();
+        if (!thisAudioSource.isPlaying)
         {
             thisAudioSource.Play();
         }

@@ -60,6 +60,7 @@ public class DoorController : MonoBehaviour {
         // Stops any unfinished ajar swing so only one motion drives the hinge.
         adjaring = false;
         GetComponent<AudioSource>().clip = doorCreak;
+        GetComponent<AudioSource>().pitch = 1;
         GetComponent<AudioSource>().Play();
     }
 
@@ -92,6 +93,7 @@ public class DoorController : MonoBehaviour {
         gameObject.GetComponent<Outlinable>().OutlineParameters.Color = Color.green;
 
         GetComponent<AudioSource>().clip = doorAdjar;
+        GetComponent<AudioSource>().pitch = 1;
         GetComponent<AudioSource>().Play();
     }
 

@@ -14,9 +14,6 @@ public class HammerBellController : MonoBehaviour
     public float strikerRiseSpeed;
     public float strikerDropSpeed;
 
-    /// <summary>
-    /// Starts at zero, not the striker's height, so the first rise begins from y = 0.
-    /// </summary>
     float strikerYPos;
     float strikerInitialYPos;
 
@@ -26,6 +23,7 @@ public class HammerBellController : MonoBehaviour
         strikingUp = false;
         strikingDown = false;
         strikerInitialYPos = striker.transform.position.y;
+        strikerYPos = strikerInitialYPos;
     }
 
     // Update is called once per frame
@@ -77,10 +75,11 @@ public class HammerBellController : MonoBehaviour
     }
 
     /// <summary>
-    /// Calling this during the fall sets both flags, so one frame moves both ways.
+    /// Calling this during the fall turns the striker back up from where it is.
     /// </summary>
     public void StartStrikingUp ()
     {
         strikingUp = true;
+        strikingDown = false;
     }
 }

@@ -218,11 +218,11 @@ public class MusicController : MonoBehaviour
 
     void UnPause(AudioSource thisAs)
     {
-        // A paused source reports isPlaying false, so it goes through Play and restarts from the
-        // start of its clip.
+        // A paused source reports isPlaying false, so it is unpaused first; one that is still not
+        // playing starts from the beginning of its clip.
+        thisAs.UnPause();
         if (thisAs.isPlaying)
         {
-            thisAs.UnPause();
             return;
         }
         thisAs.Play();

@@ -22,10 +22,10 @@ public class SteamAchievements : MonoBehaviour {
 
 		Debug.Log("Updating Stat: "+ach+" "+statValue);
 
-		// Adds one to the stored value, then reads it back for the log.
+		// Adds statValue to the stored value, then reads it back for the log.
 		int currentVal;
 		SteamUserStats.GetStat(ach, out currentVal);
-		if (!SteamUserStats.SetStat(ach, currentVal+1))
+		if (!SteamUserStats.SetStat(ach, currentVal+statValue))
 			Debug.Log("Failed to set stat");
 		SteamUserStats.StoreStats();
 

@@ -143,7 +143,7 @@ public class SceneTests
         rig.achievements.AddStat("Visits", 5);
         rig.achievements.AddStat("Visits", 5);
         Assert.Contains("ChillOut", Steamworks.SteamUserStats.storedAchievements);
-        Assert.Equal(2, Steamworks.SteamUserStats.storedStats["Visits"]);
+        Assert.Equal(10, Steamworks.SteamUserStats.storedStats["Visits"]);
         rig.achievements.UpdatePlantStat();
         rig.achievements.UpdatePikeStat();
         rig.achievements.UpdatePikeStat();
