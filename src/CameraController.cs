@@ -671,21 +671,21 @@ public class CameraController : MonoBehaviour
     /// </summary>
     private GameObject GetStairsSection(GameObject thisObject)
     {
-        GameObject objectPosition = thisObject.transform.Find("OverrideObjectPosition").gameObject;
+        GameObject stairMarker = thisObject.transform.Find("OverrideObjectPosition").gameObject;
 
         //Basically this works by where the camera position is as well
 
-        if (objectPosition.transform.position.y > StairPlat1.transform.position.y && !IsOnStairs()) //bottom section
+        if (stairMarker.transform.position.y > StairPlat1.transform.position.y && !IsOnStairs()) //bottom section
         {
             return StairPlat0Down;
         }
 
-        if (objectPosition.transform.position.y < StairPlat3.transform.position.y && !IsOnStairs()) //top section
+        if (stairMarker.transform.position.y < StairPlat3.transform.position.y && !IsOnStairs()) //top section
         {
             return StairPlat4Up;
         }
 
-        if ( (objectPosition.transform.position.y > StairPlat1.transform.position.y) )//if up on first floor
+        if ( (stairMarker.transform.position.y > StairPlat1.transform.position.y) )//if up on first floor
         {
             // Of the two platforms bounding the section, it goes to the one the camera is not
             // nearest, so each click moves one section up or down.
@@ -699,7 +699,7 @@ public class CameraController : MonoBehaviour
             }
         }
 
-        if (objectPosition.transform.position.y < StairPlat1.transform.position.y && objectPosition.transform.position.y > StairPlat2.transform.position.y) //if up on 2nd floor
+        if (stairMarker.transform.position.y < StairPlat1.transform.position.y && stairMarker.transform.position.y > StairPlat2.transform.position.y) //if up on 2nd floor
         {
             if (Vector3.Distance(transform.position, StairPlat2.transform.position) < Vector3.Distance(transform.position, StairPlat1.transform.position))
             {
@@ -712,7 +712,7 @@ public class CameraController : MonoBehaviour
 
         }
 
-        if (objectPosition.transform.position.y < StairPlat2.transform.position.y && objectPosition.transform.position.y > StairPlat3.transform.position.y)//if up on 3rd floor
+        if (stairMarker.transform.position.y < StairPlat2.transform.position.y && stairMarker.transform.position.y > StairPlat3.transform.position.y)//if up on 3rd floor
         {
             if (Vector3.Distance(transform.position, StairPlat3.transform.position) < Vector3.Distance(transform.position, StairPlat2.transform.position))
             {
@@ -724,7 +724,7 @@ public class CameraController : MonoBehaviour
             }
         }
 
-        if (objectPosition.transform.position.y < StairPlat3.transform.position.y && objectPosition.transform.position.y > StairPlat4.transform.position.y) //if up on 4th floor
+        if (stairMarker.transform.position.y < StairPlat3.transform.position.y && stairMarker.transform.position.y > StairPlat4.transform.position.y) //if up on 4th floor
         {
             if (Vector3.Distance(transform.position, StairPlat4.transform.position) < Vector3.Distance(transform.position, StairPlat3.transform.position))
             {

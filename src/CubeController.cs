@@ -49,10 +49,10 @@ public class CubeController : MonoBehaviour
 
     public void RotateCube(Quaternion rotationVector) {
         // Cubelets are detached first so that turning this transform does not carry them along.
-        GameObject[] array = GameObject.FindGameObjectsWithTag("Cubelet");
-        foreach (GameObject locationObject in array)
+        GameObject[] cubelets = GameObject.FindGameObjectsWithTag("Cubelet");
+        foreach (GameObject cubelet in cubelets)
         {
-            locationObject.transform.SetParent(null);
+            cubelet.transform.SetParent(null);
         }
 
         transform.rotation = transform.rotation * rotationVector;
@@ -61,20 +61,20 @@ public class CubeController : MonoBehaviour
         
         foreach (GameObject locationObject in locationArray)
         {
-            int blank1 = 0;
+            int hitCount = 0;
             // A zero-radius sphere catches only colliders overlapping the Home point, so each
             // cubelet is re-parented to whichever slot it now sits in.
             Collider[] hitColliders = Physics.OverlapSphere(locationObject.transform.position, 0F);
             foreach (Collider col in hitColliders)
             {
-                blank1 += 1;
+                hitCount += 1;
                 if (col.gameObject.tag == "Cubelet")
                 {
                     col.gameObject.transform.SetParent(locationObject.gameObject.transform);
                 }
                 else
                 {
-                    Debug.Log("I AM NOT A CUBELET " + col.gameObject.tag + " " + blank1.ToString());
+                    Debug.Log("I AM NOT A CUBELET " + col.gameObject.tag + " " + hitCount.ToString());
                 }
             }           
         }

@@ -48,14 +48,12 @@ public class FlagController : MonoBehaviour
                 // it continues from 90 toward 0.
                 if (recordedValue >= firstShift){
                     if(recordedValue < secondShift){
-                        float diff3;
-                        diff3 = recordedValue - firstShift;
-                        float angle2 = Mathf.Clamp(diff3 * mulFactor2, 0f ,90f);
+                        float diff2 = recordedValue - firstShift;
+                        float angle2 = Mathf.Clamp(diff2 * mulFactor2, 0f ,90f);
                         transform.localRotation = Quaternion.Euler(initialxRotation, 180 - angle2, initialzRotation);
                     } else {
-                        float diff3;
-                        diff3 = recordedValue - secondShift;
-                        float angle2 = Mathf.Clamp(diff3 * mulFactor2, 0f ,90f);
+                        float diff2 = recordedValue - secondShift;
+                        float angle2 = Mathf.Clamp(diff2 * mulFactor2, 0f ,90f);
                         transform.localRotation = Quaternion.Euler(initialxRotation, 90 - angle2, initialzRotation);
                     }
                 }
@@ -65,9 +63,9 @@ public class FlagController : MonoBehaviour
                 // green
                 float mulFactor3 = 60f;
                 float thirdShift = 4.5f;
-                float diff4 = recordedValue - thirdShift;
+                float diff3 = recordedValue - thirdShift;
                 // Starts upright at 90 degrees and lies flat once distance reaches 6.
-                float angle3 = Mathf.Clamp(diff4 * mulFactor3, 0f ,90f);
+                float angle3 = Mathf.Clamp(diff3 * mulFactor3, 0f ,90f);
                 transform.localRotation = Quaternion.Euler(90 - angle3, initialyRotation, initialzRotation);
                 break;
 

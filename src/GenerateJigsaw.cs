@@ -136,13 +136,9 @@ public class GenerateJigsaw : MonoBehaviour
         thisPiece.transform.Find("ModuleLayer").Find("BottomRight").GetComponent<MeshRenderer>().material = GetModuleMaterial((row - 1) * 3, (col - 1) * 3 + 2);
     }
 
-    /// <summary>
-    /// Parameters are named col and row but receive module row and column; the index is first * 27
-    /// + second.
-    /// </summary>
-    Material GetModuleMaterial (int col, int row)
+    Material GetModuleMaterial (int row, int col)
     {
-        if (FindModuleInQRString(col, row))
+        if (FindModuleInQRString(row, col))
         {
             return blackModule;
         }
@@ -205,9 +201,9 @@ public class GenerateJigsaw : MonoBehaviour
     void OffsetPiece(GameObject thisPiece, int index_x, int index_y)
     {        
         //The index in the list 0-80
-        int num = index_x * 9 + index_y;
+        int pieceIndex = index_x * 9 + index_y;
         //Find out what should be the position from that map, kept same throughout session
-        int pos = randomPositions[num];
+        int pos = randomPositions[pieceIndex];
 
         // pos / 9 is already integer division, so FloorToInt changes nothing.
         int x = Mathf.FloorToInt(pos / 9);
@@ -256,9 +252,9 @@ public class GenerateJigsaw : MonoBehaviour
         }
     }
 
-    bool FindModuleInQRString (int col, int row)
+    bool FindModuleInQRString (int row, int col)
     {
-        int index = col * 27 + row;
+        int index = row * 27 + col;
 
         if (QRString[index] == char.Parse("1"))
         {

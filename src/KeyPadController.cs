@@ -102,38 +102,38 @@ public class KeyPadController : MonoBehaviour
         }
 
         //Else must be a number
-        int num = 1;
+        int digit = 1;
         switch (button)
         {
             case "1":
-                num = 1;
+                digit = 1;
                 break;
             case "2":
-                num = 2;
+                digit = 2;
                 break;
             case "3":
-                num = 3;
+                digit = 3;
                 break;
             case "4":
-                num = 4;
+                digit = 4;
                 break;
             case "5":
-                num = 5;
+                digit = 5;
                 break;
             case "6":
-                num = 6;
+                digit = 6;
                 break;
             case "7":
-                num = 7;
+                digit = 7;
                 break;
             case "8":
-                num = 8;
+                digit = 8;
                 break;
             case "9":
-                num = 9;
+                digit = 9;
                 break;
             case "0":
-                num = 0;
+                digit = 0;
                 break;
             default:
                 Debug.Log("Invalid Button " + button);
@@ -148,7 +148,7 @@ public class KeyPadController : MonoBehaviour
         }
 
         // Higher digits sound higher: 0 gives pitch 1.2, 9 gives 1.56.
-        float pitchMod = 1.2f + num * 0.04f;
+        float pitchMod = 1.2f + digit * 0.04f;
         PlaySound(numberButton, pitchMod);
         if (enterString == "0")
         {

@@ -48,11 +48,11 @@ public class SlidingPuzzle : MonoBehaviour
         // SliderTileQR objects, the modulo throws.
         SliderTileQR[] allSliders = FindObjectsOfType<SliderTileQR>();
         for(int i = 0; i < 12; i++){
-            GameObject gameObject1 = allSliders[Mathf.FloorToInt(Random.value * allSliders.Length) % allSliders.Length].gameObject;
-            GameObject gameObject2 = allSliders[Mathf.FloorToInt(Random.value * allSliders.Length) % allSliders.Length].gameObject;
-            Vector3 temp = gameObject1.transform.position;
-            gameObject1.transform.position = gameObject2.transform.position;
-            gameObject2.transform.position = temp;
+            GameObject firstTile = allSliders[Mathf.FloorToInt(Random.value * allSliders.Length) % allSliders.Length].gameObject;
+            GameObject secondTile = allSliders[Mathf.FloorToInt(Random.value * allSliders.Length) % allSliders.Length].gameObject;
+            Vector3 temp = firstTile.transform.position;
+            firstTile.transform.position = secondTile.transform.position;
+            secondTile.transform.position = temp;
         }
 
     }
@@ -117,9 +117,9 @@ public class SlidingPuzzle : MonoBehaviour
 
         // top left
 
-        int currentRow = 0, currentCol = 0;
-        int mostTopRow = 0;
-        int mostTopCol = 1;
+        int topLeftRow = 0, topLeftCol = 0;
+        int topMiddleRow = 0;
+        int topMiddleCol = 1;
 
         int topRightRow = 0;
         int topRightCol = 2;
@@ -146,20 +146,20 @@ public class SlidingPuzzle : MonoBehaviour
 
         // Children must be named "Row (n)/Col (m)" with n and m from 1 to 9. A missing one throws
         // at .gameObject.
-        for(int rowTimTop = 0; rowTimTop< 9; rowTimTop++){
-            for(int colTimTop = 0; colTimTop< 9; colTimTop++){
+        for(int moduleRow = 0; moduleRow< 9; moduleRow++){
+            for(int moduleCol = 0; moduleCol< 9; moduleCol++){
 
-                string currentTL = "Row (" + (rowTimTop+1).ToString() + ")";
-                currentTL += "/Col (" + (colTimTop+1).ToString() + ")";
+                string modulePath = "Row (" + (moduleRow+1).ToString() + ")";
+                modulePath += "/Col (" + (moduleCol+1).ToString() + ")";
 
                 
-                GameObject TLModule = TL.transform.Find(currentTL).gameObject;
+                GameObject TLModule = TL.transform.Find(modulePath).gameObject;
                 // On the outer tiles, the edge row and column get the edge material instead of
                 // their data bit.
-                if((rowTimTop+1) == 1 || (colTimTop+1) == 1){
+                if((moduleRow+1) == 1 || (moduleCol+1) == 1){
                     TLModule.GetComponent<MeshRenderer>().sharedMaterial = edgeModule;
                 }
-                else if(GetChar((currentRow*9 + rowTimTop) * (9*3) + (currentCol*9 + colTimTop)) == 0){
+                else if(GetChar((topLeftRow*9 + moduleRow) * (9*3) + (topLeftCol*9 + moduleCol)) == 0){
                     TLModule.GetComponent<MeshRenderer>().sharedMaterial = LightModule;
                 }
                 else{
@@ -167,11 +167,11 @@ public class SlidingPuzzle : MonoBehaviour
                 }
 
                 // ML
-                GameObject MLModule = ML.transform.Find(currentTL).gameObject;
-                if((rowTimTop+1) == 1){
+                GameObject MLModule = ML.transform.Find(modulePath).gameObject;
+                if((moduleRow+1) == 1){
                     MLModule.GetComponent<MeshRenderer>().sharedMaterial = edgeModule;
                 }
-                else if(GetChar((mostTopRow*9 + rowTimTop) * (9*3) + (mostTopCol*9 + colTimTop)) == 0){
+                else if(GetChar((topMiddleRow*9 + moduleRow) * (9*3) + (topMiddleCol*9 + moduleCol)) == 0){
                     MLModule.GetComponent<MeshRenderer>().sharedMaterial = LightModule;
                 }
                 else{
@@ -179,11 +179,11 @@ public class SlidingPuzzle : MonoBehaviour
                 }
 
                 // BL
-                GameObject BLModule = BL.transform.Find(currentTL).gameObject;
-                if((rowTimTop+1) == 1 || (colTimTop+1) == 9){
+                GameObject BLModule = BL.transform.Find(modulePath).gameObject;
+                if((moduleRow+1) == 1 || (moduleCol+1) == 9){
                     BLModule.GetComponent<MeshRenderer>().sharedMaterial = edgeModule;
                 }
-                else if(GetChar((topRightRow*9 + rowTimTop) * (9*3) + (topRightCol*9 + colTimTop)) == 0){
+                else if(GetChar((topRightRow*9 + moduleRow) * (9*3) + (topRightCol*9 + moduleCol)) == 0){
                     BLModule.GetComponent<MeshRenderer>().sharedMaterial = LightModule;
                 }
                 else{
@@ -191,11 +191,11 @@ public class SlidingPuzzle : MonoBehaviour
                 }
 
                 // TM
-                GameObject TMModule = TM.transform.Find(currentTL).gameObject;
-                if((colTimTop+1) == 1){
+                GameObject TMModule = TM.transform.Find(modulePath).gameObject;
+                if((moduleCol+1) == 1){
                     TMModule.GetComponent<MeshRenderer>().sharedMaterial = edgeModule;
                 }
-                else if(GetChar((middleLeftRow*9 + rowTimTop) * (9*3) + (middleLeftCol*9 + colTimTop)) == 0){
+                else if(GetChar((middleLeftRow*9 + moduleRow) * (9*3) + (middleLeftCol*9 + moduleCol)) == 0){
                     TMModule.GetComponent<MeshRenderer>().sharedMaterial = LightModule;
                 }
                 else{
@@ -203,8 +203,8 @@ public class SlidingPuzzle : MonoBehaviour
                 }
 
                 // MM
-                GameObject MMModule = MM.transform.Find(currentTL).gameObject;
-                if(GetChar((middleMiddleRow*9 + rowTimTop) * (9*3) + (middleMiddleCol*9 + colTimTop)) == 0){
+                GameObject MMModule = MM.transform.Find(modulePath).gameObject;
+                if(GetChar((middleMiddleRow*9 + moduleRow) * (9*3) + (middleMiddleCol*9 + moduleCol)) == 0){
                     MMModule.GetComponent<MeshRenderer>().sharedMaterial = LightModule;
                 }
                 else{
@@ -212,11 +212,11 @@ public class SlidingPuzzle : MonoBehaviour
                 }
 
                 // BM
-                GameObject BMModule = BM.transform.Find(currentTL).gameObject;
-                if((colTimTop+1) == 9){
+                GameObject BMModule = BM.transform.Find(modulePath).gameObject;
+                if((moduleCol+1) == 9){
                     BMModule.GetComponent<MeshRenderer>().sharedMaterial = edgeModule;
                 }
-                else if(GetChar((middleRightRow*9 + rowTimTop) * (9*3) + (middleRightCol*9 + colTimTop)) == 0){
+                else if(GetChar((middleRightRow*9 + moduleRow) * (9*3) + (middleRightCol*9 + moduleCol)) == 0){
                     BMModule.GetComponent<MeshRenderer>().sharedMaterial = LightModule;
                 }
                 else{
@@ -224,11 +224,11 @@ public class SlidingPuzzle : MonoBehaviour
                 }
 
                 // TR
-                GameObject TRModule = TR.transform.Find(currentTL).gameObject;
-                if((rowTimTop+1) == 9 || (colTimTop+1) == 1){
+                GameObject TRModule = TR.transform.Find(modulePath).gameObject;
+                if((moduleRow+1) == 9 || (moduleCol+1) == 1){
                     TRModule.GetComponent<MeshRenderer>().sharedMaterial = edgeModule;
                 }
-                else if(GetChar((bottomLeftRow*9 + rowTimTop) * (9*3) + (bottomLeftCol*9 + colTimTop)) == 0){
+                else if(GetChar((bottomLeftRow*9 + moduleRow) * (9*3) + (bottomLeftCol*9 + moduleCol)) == 0){
                     TRModule.GetComponent<MeshRenderer>().sharedMaterial = LightModule;
                 }
                 else{
@@ -236,22 +236,22 @@ public class SlidingPuzzle : MonoBehaviour
                 }
 
                 // MR
-                GameObject MRModule = MR.transform.Find(currentTL).gameObject;
-                if((rowTimTop+1) == 9){
+                GameObject MRModule = MR.transform.Find(modulePath).gameObject;
+                if((moduleRow+1) == 9){
                     MRModule.GetComponent<MeshRenderer>().sharedMaterial = edgeModule;
                 }
-                else if(GetChar((bottomMiddleRow*9 + rowTimTop) * (9*3) + (bottomMiddleCol*9 + colTimTop)) == 0){
+                else if(GetChar((bottomMiddleRow*9 + moduleRow) * (9*3) + (bottomMiddleCol*9 + moduleCol)) == 0){
                     MRModule.GetComponent<MeshRenderer>().sharedMaterial = LightModule;
                 }
                 else{
                     MRModule.GetComponent<MeshRenderer>().sharedMaterial = DarkModule;
                 }
 
-                GameObject BRModule = BR.transform.Find(currentTL).gameObject;
-                if((rowTimTop+1) == 9 || (colTimTop+1) == 9){
+                GameObject BRModule = BR.transform.Find(modulePath).gameObject;
+                if((moduleRow+1) == 9 || (moduleCol+1) == 9){
                     BRModule.GetComponent<MeshRenderer>().sharedMaterial = edgeModule;
                 }
-                else if(GetChar((bottomRightRow*9 + rowTimTop) * (9*3) + (bottomRightCol*9 + colTimTop)) == 0){
+                else if(GetChar((bottomRightRow*9 + moduleRow) * (9*3) + (bottomRightCol*9 + moduleCol)) == 0){
                     BRModule.GetComponent<MeshRenderer>().sharedMaterial = LightModule;
                 }
                 else{
