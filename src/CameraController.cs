@@ -123,7 +123,7 @@ public class CameraController : MonoBehaviour
         {
             if (objectWithOutline.tag != "Outline")
             {  
-                objectWithOutline.GetComponent<EPOOutline.Outlinable>().enabled = false;
+                objectWithOutline.enabled = false;
             }
         }
         wasOnStairs = true; //initialised to true so that it adjusts to off stairs state
@@ -561,7 +561,6 @@ public class CameraController : MonoBehaviour
         {
             return;
         }
-        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit hit;
         if (Input.GetMouseButtonDown(0))
         {
@@ -815,8 +814,6 @@ public class CameraController : MonoBehaviour
     /// </summary>
     private void StairsAndPlatforms(GameObject newObject)
     {
-        GameObject thisObject = newObject.transform.Find("OverrideObjectPosition").gameObject;
-
         GameObject foundPlatform = GetStairsSection(newObject);
 
         // The four end platforms leave the staircase, so only they clear midStairs.
@@ -854,11 +851,11 @@ public class CameraController : MonoBehaviour
         } 
         else if(transform.position.y < objectPosition.y)
         {
-            lookOffset = Quaternion.Euler(-10f, 0f, 0f); ;
+            lookOffset = Quaternion.Euler(-10f, 0f, 0f);
         }
         else
         {
-            lookOffset = Quaternion.Euler(25f, 0f, 0f); ;
+            lookOffset = Quaternion.Euler(25f, 0f, 0f);
         }
     }
 }

@@ -88,7 +88,7 @@ public class CarouselController : MonoBehaviour
 
         lever.GetComponent<AudioSource>().Play();
         thrust = startThrust;
-        leverBase.transform.parent.GetComponent<EPOOutline.Outlinable>().OutlineParameters.Color = Color.red; ;
+        leverBase.transform.parent.GetComponent<EPOOutline.Outlinable>().OutlineParameters.Color = Color.red;
         leverBase.GetComponent<Animator>().Play("Activate");
         shutter1.transform.localPosition = new Vector3(-0.441f, -0.366f, -1.155f);
         shutter2.transform.localPosition = new Vector3(-0.745f, -0.032f, -1.16f);

@@ -55,8 +55,8 @@ public class DangleController : MonoBehaviour
         {
             if (qrString[i] != delim){
                 int thisChar = qrString[i];
-                // i/26 is integer division already; e.g. i=30 gives column 1, row offset -4*0.03.
-                Vector3 thisModulePosition = new Vector3(Mathf.RoundToInt(i/26) *0.03f, -i%26 *0.03f, 0) + new Vector3(-4.85f, 1.5f, 2.3f) + relativePoint.transform.position;
+                // e.g. i=30 gives column 1, row offset -4*0.03.
+                Vector3 thisModulePosition = new Vector3(i/26 *0.03f, -i%26 *0.03f, 0) + new Vector3(-4.85f, 1.5f, 2.3f) + relativePoint.transform.position;
                 if (thisChar == blackModule) {
                     GameObject thisModule = Instantiate(blackDangle);
                     Animator thisAnimator = thisModule.transform.Find("DangleBerryObject").GetComponent<Animator>();

@@ -37,8 +37,7 @@ public class FaceController : MonoBehaviour
     void Update()
     {
 
-        // Non-short-circuit & still evaluates both bools, with the same result.
-        if (rotating & !cubeController.CubeIsStopped())
+        if (rotating && !cubeController.CubeIsStopped())
         {
             RotateFace();
         }
@@ -46,7 +45,6 @@ public class FaceController : MonoBehaviour
 
     public void StartRotation()
     {
-        rotating = true;
         rotating = true;
         startRotation = transform.rotation;
         targetRotation = transform.rotation * Quaternion.Euler(0, 90, 0);

@@ -63,7 +63,7 @@ public class Flasher : MonoBehaviour {
         }
         
         // percentShowing is a 0..100 chance that this module starts already set to its true value.
-        if ((UnityEngine.Random.value*100) < this.QRMemoryGame.GetComponent<QRMemoryGame>().percentShowing )
+        if ((UnityEngine.Random.value*100) < this.QRMemoryGame.percentShowing )
         {
             setValue = valueInt;
             RevealMe();
@@ -140,7 +140,7 @@ public class Flasher : MonoBehaviour {
         {
             revealPhase = 0;
             if(LeadFlasher) {
-                ((transform.parent.parent.parent).GetComponent<QRMemoryGame>()).AnimateLeftEye();
+                transform.parent.parent.parent.GetComponent<QRMemoryGame>().AnimateLeftEye();
             }
         }
         // Phase 3 shows the player's own answers, and then the solution is checked.

@@ -205,8 +205,7 @@ public class GenerateJigsaw : MonoBehaviour
         //Find out what should be the position from that map, kept same throughout session
         int pos = randomPositions[pieceIndex];
 
-        // pos / 9 is already integer division, so FloorToInt changes nothing.
-        int x = Mathf.FloorToInt(pos / 9);
+        int x = pos / 9;
         int y = pos % 9;
 
         thisPiece.transform.position = new Vector3(thisPiece.transform.position.x, y * stretchY + topLeft.transform.position.y, x * stretchX + topLeft.transform.position.z);
@@ -256,7 +255,7 @@ public class GenerateJigsaw : MonoBehaviour
     {
         int index = row * 27 + col;
 
-        if (QRString[index] == char.Parse("1"))
+        if (QRString[index] == '1')
         {
             return true;
         } 

@@ -383,7 +383,7 @@ public class PopulateQR : MonoBehaviour
 
 						case 4:
 							//FlipBit if (Floor.(Row / 2) + floor.(Column / 3)) mod 2 == 0
-							if ((Mathf.Floor(thisRow / 2) + Mathf.Floor(j / 3)) % 2 == 0)
+							if ((thisRow / 2 + j / 3) % 2 == 0)
 							{
 								FlipBit(i, j);
 							}
@@ -974,14 +974,11 @@ public class PopulateQR : MonoBehaviour
 
 	private int TranslateBinaryStringToIntegerByte(string tryString, int bytePosition)
 	{
-		string thisByteString;
-		int thisInteger;
-
 		// bytePosition counts whole bytes, so byte 2 reads characters 16–23. The string must hold
 		// at least (bytePosition + 1) * 8 characters.
-		thisByteString = tryString.Substring(bytePosition * 8, 8);
+		string thisByteString = tryString.Substring(bytePosition * 8, 8);
 
-		thisInteger = 0;
+		int thisInteger = 0;
 		for (int i = 0; i < 8; i++)
 		{
 			int thisBit = int.Parse(thisByteString.Substring(i, 1));
@@ -998,9 +995,7 @@ public class PopulateQR : MonoBehaviour
 	private string IntToBinaryString(int inputInt, int stringLength)
 	{
 		string returnString = null;
-		int intThisRun;
-
-		intThisRun = inputInt;
+		int intThisRun = inputInt;
 
 		for (int i = stringLength - 1; i >= 0; i--)
 		{
@@ -1022,7 +1017,7 @@ public class PopulateQR : MonoBehaviour
 		string ReturnString = "";
 		// Each pair of characters is packed as 45 * first + second into 11 bits. For example "AB"
 		// gives 45 * 10 + 11 = 461, which is "00111001101".
-		int pairsOfCharsCount = (int)Mathf.Floor(inputText.Length / 2);
+		int pairsOfCharsCount = inputText.Length / 2;
 		for (int i = 0; i < pairsOfCharsCount; i++)
 		{
 			string thisLetter = inputText.Substring(i * 2, 1);
@@ -1219,14 +1214,12 @@ public class PopulateQR : MonoBehaviour
 
 	private int DerriveMessageExponent(int position)
 	{
-		int thisExponent = (messageCodewords - 1 - position) + errorCorrectionCodewords;
-		return thisExponent;
+		return (messageCodewords - 1 - position) + errorCorrectionCodewords;
 	}
 
 	private int DerriveGeneratorExponent(int position)
 	{
-		int thisExponent = (messageCodewords - position) + errorCorrectionCodewords - 1;
-		return thisExponent;
+		return (messageCodewords - position) + errorCorrectionCodewords - 1;
 	}
 
 	private int DerriveAlphaExponent(int integerExponent)
@@ -1268,8 +1261,7 @@ public class PopulateQR : MonoBehaviour
 
 	private int XORStepaPolynomial(int position)
 	{
-		int tempAlpha = WIPPolynomial[position] ^ DerriveGeneratorCoefficientOverMessage(position);
-		return tempAlpha;
+		return WIPPolynomial[position] ^ DerriveGeneratorCoefficientOverMessage(position);
 	}
 
 	/// <summary>
@@ -1315,8 +1307,7 @@ public class PopulateQR : MonoBehaviour
 		//Loop through StepaPolynomial
 		for (int i = 0; i < thisArrayLength; i++)
 		{
-			int tempAlpha = XORStepaPolynomial(i);
-			XORPolynomial[i] = tempAlpha;
+			XORPolynomial[i] = XORStepaPolynomial(i);
 		}
 
 		iteration++;
@@ -1445,8 +1436,7 @@ public class PopulateQR : MonoBehaviour
 
 	private string DeriveMaskBits(int maskNum)
 	{
-		string maskString = IntToBinaryString(maskNum, 3);
-		return maskString;
+		return IntToBinaryString(maskNum, 3);
 	}
 
 	private void PopulateVersionFormatString()

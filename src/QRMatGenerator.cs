@@ -31,7 +31,7 @@ public class QRMatGenerator : MonoBehaviour
     void Awake()
     {
         SetCode(Mathf.FloorToInt(Random.value * 900000) + 100000);
-        QRString2 = GameObject.FindGameObjectWithTag("QRManager").GetComponent<PopulateQR>().ReturnQRBinaryString("CLOSE BUT NO CANDY FLOSS.", false, true); ;
+        QRString2 = GameObject.FindGameObjectWithTag("QRManager").GetComponent<PopulateQR>().ReturnQRBinaryString("CLOSE BUT NO CANDY FLOSS.", false, true);
         QRString3 = GameObject.FindGameObjectWithTag("QRManager").GetComponent<PopulateQR>().ReturnQRBinaryString("GO ON. GIVE IT A WHIRL.",false,true);
         // This string embeds the code, so SetCode has to run first.
         QRString1 = GameObject.FindGameObjectWithTag("QRManager").GetComponent<PopulateQR>().ReturnQRBinaryString("GREEN DOOR: " + GetCode(),false,true);
@@ -75,19 +75,16 @@ public class QRMatGenerator : MonoBehaviour
     }
     void ColorSourceCubes(Material LightMat, Material DarkMat,Material EdgeMat, string QRString)
     {
-        GameObject QRSource;
-        QRSource = transform.Find("QRSource").gameObject;
+        GameObject QRSource = transform.Find("QRSource").gameObject;
         // The outer ring (row or column 1 or 27) gets EdgeMat. The inner 25x25 reads the string in
         // reverse. Row 26 column 26 reads index 28; row 2 column 2 reads 700, so the string needs
         // at least 701 characters.
         for (int i = 27; i >= 1; i--)
         {
-            GameObject qRRow;
-            qRRow = QRSource.transform.Find("Row (" + i + ")").gameObject;
+            GameObject qRRow = QRSource.transform.Find("Row (" + i + ")").gameObject;
             for (int j = 27; j >= 1; j--)
             {
-                GameObject qRColumn;
-                qRColumn = qRRow.transform.Find("Column (" + j + ")").gameObject;
+                GameObject qRColumn = qRRow.transform.Find("Column (" + j + ")").gameObject;
                 switch (j)
                 {
                     case 1:

@@ -47,8 +47,7 @@ public class QRTubesController : MonoBehaviour
         // they are.
         for (int i = 0; i<25;i++)
         {
-            GameObject qRTube;
-            qRTube = Instantiate(QRTubePrefab);
+            GameObject qRTube = Instantiate(QRTubePrefab);
             qRTube.GetComponent<QRTubeController>().SetColumn(i);
             qRTube.transform.SetParent(transform);
             qRTube.transform.localPosition = new Vector3(0, 0, -0.5f + (i * tubeSpacing));
@@ -89,7 +88,6 @@ public class QRTubesController : MonoBehaviour
         targetPosition = transform.position + new Vector3(0, 0, shiftDistance);
         GetComponent<AudioSource>().Play();
         steam.GetComponent<AudioSource>().Play();
-        ParticleSystem.MainModule steamMain = steam.GetComponent<ParticleSystem>().main;
         ParticleSystem.EmissionModule steamemod = steam.GetComponent<ParticleSystem>().emission;
         steamemod.enabled = true;
         guage.GetComponent<GuageController>().LowPressure();
@@ -118,7 +116,6 @@ public class QRTubesController : MonoBehaviour
             shiftingLeft = false;
             shiftingRight = false;
             machineMoving = false;
-            ParticleSystem.MainModule steamMain = steam.GetComponent<ParticleSystem>().main;
             ParticleSystem.EmissionModule steamemod = steam.GetComponent<ParticleSystem>().emission;
             steamemod.enabled = false;
             RefreshInLine();
@@ -136,7 +133,6 @@ public class QRTubesController : MonoBehaviour
         targetPosition = transform.position - new Vector3(0, 0, shiftDistance);
         GetComponent<AudioSource>().Play();
         steam.GetComponent<AudioSource>().Play();
-        ParticleSystem.MainModule steamMain = steam.GetComponent<ParticleSystem>().main;
         ParticleSystem.EmissionModule steamemod = steam.GetComponent<ParticleSystem>().emission;
         steamemod.enabled = true;
         guage.GetComponent<GuageController>().LowPressure();
@@ -162,7 +158,6 @@ public class QRTubesController : MonoBehaviour
             shiftingRight = false;
             shiftingLeft = false;
             machineMoving = false;
-            ParticleSystem.MainModule steamMain = steam.GetComponent<ParticleSystem>().main;
             ParticleSystem.EmissionModule steamemod = steam.GetComponent<ParticleSystem>().emission;
             steamemod.enabled = false;
             RefreshInLine();

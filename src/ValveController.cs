@@ -75,10 +75,10 @@ public class ValveController : MonoBehaviour {
 			PlayRandomSqueek();
 
 			if(name == "LeftValve"){
-				(FindObjectOfType<QRTubesController>()).CommenceShiftRight();
+				FindObjectOfType<QRTubesController>().CommenceShiftRight();
 			}
 			if(name == "RightValve"){
-				(FindObjectOfType<QRTubesController>()).CommenceShiftLeft();
+				FindObjectOfType<QRTubesController>().CommenceShiftLeft();
 			}
 		}
 	}
@@ -104,7 +104,7 @@ public class ValveController : MonoBehaviour {
 	/// </summary>
 	public void EvaluateValve(){
 		if(name == "LeftValve"){
-			if((FindObjectOfType<QRTubesController>()).FarRight() || tubeController.GetIsProcessingBall() || qrTubesController.GetMachineMoving()){
+			if(FindObjectOfType<QRTubesController>().FarRight() || tubeController.GetIsProcessingBall() || qrTubesController.GetMachineMoving()){
 				locked = true;
 				GetComponent<EPOOutline.Outlinable> ().OutlineParameters.Color = Color.red;
 				return;
@@ -112,7 +112,7 @@ public class ValveController : MonoBehaviour {
 		}
 
 		if(name == "RightValve"){
-			if((FindObjectOfType<QRTubesController>()).FarLeft()|| tubeController.GetIsProcessingBall()  || qrTubesController.GetMachineMoving()){
+			if(FindObjectOfType<QRTubesController>().FarLeft()|| tubeController.GetIsProcessingBall()  || qrTubesController.GetMachineMoving()){
 				locked = true;
 				GetComponent<EPOOutline.Outlinable> ().OutlineParameters.Color = Color.red;
 				return;

@@ -173,11 +173,7 @@ namespace UnityEngine
     {
         internal bool emitting;
 
-        public MainModule main => new MainModule();
-
         public EmissionModule emission => new EmissionModule(this);
-
-        public struct MainModule { }
 
         // Writes through to its particle system, as Unity's module structs do.
         public struct EmissionModule
