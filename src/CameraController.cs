@@ -839,7 +839,7 @@ public class CameraController : MonoBehaviour
 
         if(foundPlatform == StairPlat4Down || foundPlatform == StairPlat0Up)
         {
-            lookOffset = Quaternion.Euler(0f, 0f, 0f);
+            lookOffset = Quaternion.identity;
         }
         else if(foundPlatform == StairPlat0Down)
         {

@@ -1501,8 +1501,8 @@ public class PopulateQR : MonoBehaviour
 
 	private void InitialiseQRArray()
 	{
-		QRArray = new int[25, 25];
-		OriginalArray = new int[25, 25];
+		QRArray = new int[RowLimit, ColumnLimit];
+		OriginalArray = new int[RowLimit, ColumnLimit];
 
 		// Template values: 1 and 0 are fixed finder, separator, timing and alignment modules; -2
 		// reserves a format module; -1 is free for data. Index 24 is the printed top row.
@@ -2158,9 +2158,9 @@ public class PopulateQR : MonoBehaviour
 
 		// Kept as an unmodified copy so ApplyMask can still tell data modules apart after QRArray
 		// has been filled with bits.
-		for (int i = 0; i < 25; i++)
+		for (int i = 0; i < RowLimit; i++)
 		{
-			for (int j = 0; j < 25; j++)
+			for (int j = 0; j < ColumnLimit; j++)
 			{
 				OriginalArray[i, j] = QRArray[i, j];
 			}
